@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class Chaes : MonoBehaviour 
+{
+	private Material mat;
+	private float old; 
+	private int count;
+	
+	void Start () 
+	{
+		
+	}
+	
+	void FixedUpdate () 
+	{
+		// Every 15 fixed steps the coefficient moves halfway toward a random 0..2 value, smoothing
+		// the flicker.
+		if(count == 15) 
+		{
+			float flas = (Random.Range(0f, 2f)+ old)*0.5f;
+			renderer.material.SetFloat("_LerpCoeff", flas);
+			old = flas; 
+			count = 0; 
+		}
+		
+		count++; 
+	}
+}
