@@ -8,7 +8,7 @@ using GalnoLor.QuestsLogic;
 /// True while the agent exists and has health above zero. A missing agent counts as not alive.
 /// </summary>
 public sealed class QP_AgentAlive : QuestPredicate {
-	public QP_AgentAlive(Agent agent) : base(QuestPredicateTypes.agent_state, false) {
+	public QP_AgentAlive(Agent agent) : base(QuestPredicateTypes.AgentDead, false) {
 		objects = new DomainObject[] { agent };
 	}
 	
@@ -22,7 +22,7 @@ public sealed class QP_AgentAlive : QuestPredicate {
 /// A missing agent counts as not dead either, so this and QP_AgentAlive can both be false.
 /// </summary>
 public sealed class QP_AgentDead : QuestPredicate {
-	public QP_AgentDead(Agent agent) : base(QuestPredicateTypes.agent_state, true) {
+	public QP_AgentDead(Agent agent) : base(QuestPredicateTypes.AgentDead, true) {
 		objects = new DomainObject[] { agent };
 	}
 	
@@ -43,7 +43,7 @@ public class QP_NumAgentsDead : QuestPredicate {
 	public bool inited;
 	public int curDead;
 	
-	public QP_NumAgentsDead(ushort[] type, int num) : base(QuestPredicateTypes.agent_state, true) {
+	public QP_NumAgentsDead(ushort[] type, int num) : base(QuestPredicateTypes.AgentDead, true) {
 		numTypes = type.Length;
 		// Holds the types followed by the required count, so the count sits at index numTypes:
 		// types {2,3,4} with 5 give [2,3,4,5].
@@ -83,7 +83,7 @@ public class QP_NumAgentsDrunk : QuestPredicate {
 	public bool inited;
 	int curDrunk;
 	
-	public QP_NumAgentsDrunk(ushort[] type, int num) : base(QuestPredicateTypes.agent_drunk,true) {
+	public QP_NumAgentsDrunk(ushort[] type, int num) : base(QuestPredicateTypes.AgentDrunk,true) {
 		numTypes = type.Length;
 		objects = new object[numTypes+1];
 		types = new List<ushort>(type);

@@ -6,14 +6,14 @@ using GalnoLor.QuestsLogic;
 /// not alive.
 /// </summary>
 public class QP_PlayerAlive : QuestPredicate {
-	public QP_PlayerAlive() : base(QuestPredicateTypes.player_state, false) {}
+	public QP_PlayerAlive() : base(QuestPredicateTypes.PlayerDead, false) {}
 	public override bool IsTrue() {
 		return PlayerManager.Instance.health > 0;
 	}
 }
 
 public class QP_PlayerDead : QuestPredicate {
-	public QP_PlayerDead() : base(QuestPredicateTypes.player_state, true) {}
+	public QP_PlayerDead() : base(QuestPredicateTypes.PlayerDead, true) {}
 	public override bool IsTrue() {
 		return PlayerManager.Instance.health <= 0;
 	}

@@ -10,7 +10,7 @@ public class QP_NumMoneyAdded : QuestPredicate {
 	public bool inited;
 	public int curMoney;
 	
-	public QP_NumMoneyAdded(uint agent, int numMoney) : base(QuestPredicateTypes.money_add, true) {
+	public QP_NumMoneyAdded(uint agent, int numMoney) : base(QuestPredicateTypes.MoneyAdded, true) {
 		objects = new object[] {agent, numMoney};
 		Messenger.AddListener<uint,int>("Money Added", MoneyAdded);
 	}

@@ -5,7 +5,7 @@ using GalnoLor.QuestsLogic;
 /// True once the quest reaches Done. A failed or null quest stays false.
 /// </summary>
 public class QP_QuestDone : QuestPredicate {
-	public QP_QuestDone(Quest quest) : base(QuestPredicateTypes.player_state, false) {
+	public QP_QuestDone(Quest quest) : base(QuestPredicateTypes.QuestDone, false) {
 		objects = new object[] { quest };
 	}
 	

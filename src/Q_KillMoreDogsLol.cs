@@ -1,4 +1,5 @@
 using UnityEngine;
+using GalnoLor;
 using LeopotamGroup.Common;
 
 /// <summary>

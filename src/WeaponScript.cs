@@ -259,7 +259,7 @@ public class WeaponScript : MonoBehaviour
                         // agents list.
                         if(numAgent < Data.Instance.numAgents)
                         {
-							Data.Instance.agents[numAgent].OnHit(baseHitPower, hitType);
+							Data.Instance.agents[numAgent].OnHit(baseHitPower, hitType, uint.MaxValue);
                         }
                     }
                 }  				                 
@@ -343,9 +343,9 @@ public class WeaponScript : MonoBehaviour
                 if (aimed && !PlayerManager.Instance.IsJumping() && (PlayerManager.Instance.GetCurrentSpeed() < 0.1f))
                 {
                     root.Stop("idle");
-                    // Both cameras zoom toward the weapon camera's start FOV minus aimFOV, by
+                    // Each camera zooms toward its own start FOV minus aimFOV, by
                     // fovSpeed per frame, so the step can overshoot.
-                    if (mainCamera.fieldOfView > startFOVWeapon - aimFOV)
+                    if (mainCamera.fieldOfView > startFOVMain - aimFOV)
                         mainCamera.fieldOfView -= fovSpeed;
                     if (weaponCamera.fieldOfView > startFOVWeapon - aimFOV)
                         weaponCamera.fieldOfView -= fovSpeed;
@@ -354,9 +354,8 @@ public class WeaponScript : MonoBehaviour
                 }
                 else
                 {
-                    // Zooming out also targets the weapon camera's start FOV, not the main
-                    // camera's own.
-                    if (mainCamera.fieldOfView < startFOVWeapon)
+                    // Zooming out, each camera goes back to its own start FOV.
+                    if (mainCamera.fieldOfView < startFOVMain)
                         mainCamera.fieldOfView += fovSpeed;
                     if (weaponCamera.fieldOfView < startFOVWeapon)
                         weaponCamera.fieldOfView += fovSpeed;
@@ -366,7 +365,7 @@ public class WeaponScript : MonoBehaviour
             }
         else
         {
-            if (mainCamera.fieldOfView < startFOVWeapon)
+            if (mainCamera.fieldOfView < startFOVMain)
                 mainCamera.fieldOfView += fovSpeed;
             if (weaponCamera.fieldOfView < startFOVWeapon)
                 weaponCamera.fieldOfView += fovSpeed;

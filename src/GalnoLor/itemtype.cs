@@ -11,6 +11,7 @@ namespace GalnoLor
     /// </summary>
     public enum ItemType : ushort
     {
+        None,
         Screw
     }
 }

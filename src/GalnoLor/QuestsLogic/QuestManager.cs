@@ -45,7 +45,7 @@ namespace GalnoLor.QuestsLogic {
 				for (int i = 0; i < quests.Count;) {
 					Quest curQuest = quests[i];
 					
-					if (curQuest.state == QuestState.None) {
+					if (curQuest.state == QuestState.WaitingForStart) {
 						if (curQuest.CheckStartConditions()) {
 							SoundManager.Instance.soundsOrders.Add(new AudioOrder("PDA_objective", Time.realtimeSinceStartup, 2, Camera.main.transform.position));
 						}
