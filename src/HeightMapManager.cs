@@ -49,8 +49,8 @@ public sealed class HeightMapManager {
 	}
 	
 	public float GetHeight(Vector3 pos) {
-		int i = (int)pos.x/_scale;
-		int j = (int)pos.z/_scale;
+		int i = Mathf.FloorToInt(pos.x/_scale);
+		int j = Mathf.FloorToInt(pos.z/_scale);
 
 		// The last row and column are excluded because the lerp also reads the next sample on both
 		// axes.

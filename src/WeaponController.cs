@@ -12,7 +12,8 @@ public class WeaponController : MonoBehaviour {
 	public List<WeaponScript> weapons = new List<WeaponScript>();
 
 	public bool setOnStart = true;
-	public bool aimed = false;
+	// The selected weapon's aim, which running also ends; the crosshair hides itself by it.
+	public bool aimed { get { return weapons[selected].aimed; } }
 
 	public float jumpAngle = 18f;
 
@@ -50,8 +51,6 @@ public class WeaponController : MonoBehaviour {
 	}
 
 	public void AimWeapon(){
-		// Aimed state is toggled here and read by the crosshair to hide itself.
-		aimed = !aimed;
 		weapons[selected].AimWeapon();
 	}
 
