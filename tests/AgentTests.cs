@@ -53,6 +53,7 @@ public abstract class DogTest : SceneTest, IDisposable
 		Assert.True(Vector3.Distance(e, a) <= tol, e + " vs " + a);
 	}
 
+	// Runs frames until done (then one more, so the worker's writes settle), false on timeout.
 	protected static bool Until(Func<bool> done, float seconds)
 	{
 		float end = Time.realtimeSinceStartup + seconds;
@@ -61,6 +62,7 @@ public abstract class DogTest : SceneTest, IDisposable
 			if (Time.realtimeSinceStartup >= end) return false;
 			Application.RunFrame();
 		}
+		Application.RunFrame();
 		return true;
 	}
 

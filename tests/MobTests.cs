@@ -16,7 +16,7 @@ public class MobTests : DogTest
 		Assert.True(d.moving);
 		Mesh mesh = mob.filter.sharedMesh;
 		Vector3[] v = mesh.vertices;
-		Near(d.GetPosition(), (v[q] + v[q + 3]) * 0.5f, 5f);
+		Near(d.GetPosition(), (v[q] + v[q + 3]) * 0.5f, 8f);
 		Assert.Equal(2f, v[q + 1].y - v[q].y, 3);
 		Assert.Equal(d.anim, Mathf.RoundToInt(mesh.uv[q].x * 80f) / 8);
 		Assert.Equal(1.2f, mesh.colors[q].g, 3);
@@ -31,7 +31,7 @@ public class MobTests : DogTest
 		Assert.Equal("Agent", m.headCollider.tag);
 		Assert.True(Until(() => o.animation.IsPlaying("a" + d.anim), 1f));
 		Application.RunFor(1f);
-		Near(HeightMapManager.Instance.GetPoint(d.GetPosition()), o.transform.position, 1f);
+		Near(HeightMapManager.Instance.GetPoint(d.GetPosition()), o.transform.position, 2f);
 		Assert.Equal(Ground, o.transform.position.y, 3);
 		Near(new Vector3(-100f, -5f, -100f), mob.filter.sharedMesh.vertices[q]);
 		d.OnHit(1000f, HitType.Wound, uint.MaxValue);

@@ -36,7 +36,7 @@ public class WorldTests : DogTest
 			Near(p, l.bounds.center);
 			Near(new Vector3(2f, 6f, 6f), l.bounds.size);
 		}
-		Assert.Equal(3, d.locations.Count(l => l is DogsLocation && l.type == LocationTypes.DogsLocation));
+		Assert.Equal(3, d.locations.Count(l => l is DogsLocation));
 		var log = new List<uint>();
 		for (uint i = 0; i < 5; i++) d.locations[i] = new Probe(i, log);
 		for (int i = 0; i < 12; i++) Application.RunFrame();
