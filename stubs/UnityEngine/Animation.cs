@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
 
 	public sealed class AnimationClip : Object
 	{
@@ -90,7 +90,7 @@ namespace UnityEngine
 			foreach (AnimationState s in states.Where(s => s.enabled))
 			{
 				s.time += deltaTime * s.speed;
-				if (s.wrapMode == WrapMode.Loop || s.wrapMode == WrapMode.PingPong)
+				if (s.wrapMode == WrapMode.Loop)
 					s.time = s.length > 0 ? Mathf.Repeat(s.time, s.length) : 0f;
 				else if (s.time >= s.length || s.time <= 0f)
 					Stop(s);

@@ -282,7 +282,6 @@ namespace UnityEngine
 	{
 		public readonly byte[] bytes;
 		public readonly string error;
-		public bool isDone { get { return true; } }
 
 		public WWW(string url)
 		{

@@ -49,27 +49,17 @@ namespace UnityEngine
 			if (!IsNull(obj)) Loop.QueueDestroy(obj);
 		}
 
-		public static Object Instantiate(Object original)
-		{
-			return Clone(original, null, null);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Clone(original, position, rotation);
-		}
-
 		// Copies the whole hierarchy of the original's GameObject; fields that point inside it point at
 		// the copies.
-		static Object Clone(Object original, Vector3? position, Quaternion? rotation)
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			GameObject source = original is Component ? ((Component)original).gameObject : (GameObject)original;
 			var map = new Dictionary<Object, Object>();
 			GameObject copy = source.CloneHierarchy(map, null);
 			foreach (var pair in map)
 				if (pair.Key is Component) ((Component)pair.Value).CopyFrom((Component)pair.Key, map);
-			if (position.HasValue) copy.transform.position = position.Value;
-			if (rotation.HasValue) copy.transform.rotation = rotation.Value;
+			copy.transform.position = position;
+			copy.transform.rotation = rotation;
 			copy.AwakeTree();
 			return map[original];
 		}
@@ -94,8 +84,6 @@ namespace UnityEngine
 		public int layer;
 		public Transform transform { get; private set; }
 
-		public GameObject() : this("New Game Object") {}
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -105,7 +93,6 @@ namespace UnityEngine
 			Loop.Register(this);
 		}
 
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy
 		{
@@ -256,7 +243,6 @@ namespace UnityEngine
 		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T GetComponentInChildren<T>() where T : Component { return gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return gameObject.GetComponentsInChildren<T>(); }
 		public Renderer renderer { get { return gameObject.renderer; } }
