@@ -83,8 +83,6 @@ namespace UnityEngine
 				}
 				if (co.waitFrame >= frame || (co.waitFor is WaitForFixedUpdate) != fixedStep) continue;
 				if (co.waitFor is WaitForSeconds && Time.time < co.waitUntil) continue;
-				var inner = co.waitFor as Coroutine;
-				if (inner != null && !inner.done) continue;
 				Resume(co);
 			}
 			coroutines.RemoveAll(co => co.done);

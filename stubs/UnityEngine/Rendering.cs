@@ -92,7 +92,6 @@ namespace UnityEngine
 				}
 				return sharedMaterial;
 			}
-			set { sharedMaterial = value; }
 		}
 		bool ownMaterial;
 
