@@ -22,6 +22,10 @@ static class Levels
 		{ "CrunchButton", new Vector2(1180, 450) }, { "MouseLook", new Vector2(800, 500) },
 	};
 
+	// Started with `touches`: kordon takes CharacterTouches instead of PlayerControl.
+	public static bool touches;
+	public static CharacterTouches characterTouches;
+
 	// What the host reads back for `status`.
 	public static MainMenu menu;
 	public static Transform selector, gear;
@@ -140,17 +144,21 @@ static class Levels
 			control.gameObject.AddComponent<BoxCollider>();
 			controls[pair.Key] = control;
 		}
-		Child("Stick", controls["Joystick"], Vector3.zero).gameObject.layer = HudLayer;
-		PlayerControl pc = Active<PlayerControl>("PlayerControl", p => {
-			p.Joystick = controls["Joystick"];
-			p.JumpButton = controls["JumpButton"];
-			p.AimButton = controls["AimButton"];
-			p.FireButton = controls["FireButton"];
-			p.CrunchButton = controls["CrunchButton"];
-			p.MouseLook = controls["MouseLook"];
-			p.wc = wc;
-		});
-		UICamera.genericEventHandler = pc.gameObject;
+		if (touches) TouchScheme(body.transform, controls["Joystick"]);
+		else
+		{
+			Child("Stick", controls["Joystick"], Vector3.zero).gameObject.layer = HudLayer;
+			PlayerControl pc = Active<PlayerControl>("PlayerControl", p => {
+				p.Joystick = controls["Joystick"];
+				p.JumpButton = controls["JumpButton"];
+				p.AimButton = controls["AimButton"];
+				p.FireButton = controls["FireButton"];
+				p.CrunchButton = controls["CrunchButton"];
+				p.MouseLook = controls["MouseLook"];
+				p.wc = wc;
+			});
+			UICamera.genericEventHandler = pc.gameObject;
+		}
 		minimap = Active<HUDControl_Minimap>("MinimapCamera", m => {
 			m.gameObject.AddComponent<Camera>().fieldOfView = 40f;
 			m.transform.position = PlayerStart + new Vector3(0f, 100f, 0f);
@@ -184,6 +192,21 @@ static class Levels
 
 		Active<WeatherDayNight>("WeatherDayNight");
 		Props(body.transform);
+	}
+
+	// The other control scheme (started with `touches`): CharacterTouches on the player, walking by a
+	// floating JoystickFloat on the Joystick control, with its Joystick child (collider) and Center below.
+	static void TouchScheme(Transform body, Transform area)
+	{
+		JoystickFloat joy = area.gameObject.AddComponent<JoystickFloat>();
+		joy.Float = true;
+		Transform stick = Child("Joystick", area, Vector3.zero);
+		stick.gameObject.AddComponent<SphereCollider>().radius = 1f;
+		Child("Center", stick, Vector3.zero);
+		characterTouches = body.gameObject.AddComponent<CharacterTouches>();
+		characterTouches.Joystic = joy;
+		characterTouches.Head = head;
+		characterTouches.Plechi = Child("Plechi", body, new Vector3(0f, 1.4f, 0f));
 	}
 
 	static WeaponScript Weapon(Transform box, SmartCrosshair crosshair)

@@ -15,9 +15,10 @@ static class Program
 	static readonly Dictionary<string, KeyValuePair<int, Vector2>> held = new Dictionary<string, KeyValuePair<int, Vector2>>();
 	static int nextFinger;
 
-	static int Main()
+	static int Main(string[] args)
 	{
 		Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+		Levels.touches = args.Length > 0 && args[0] == "touches";
 		Application.RegisterLevel("mainmenu", Levels.MainMenu);
 		Application.RegisterLevel("kordon", Levels.Kordon);
 		Application.LoadLevel("mainmenu");
@@ -103,6 +104,15 @@ static class Program
 			break;
 		case "tilt":
 			Input.SetAcceleration(new Vector3(float.Parse(a[1]), float.Parse(a[2]), float.Parse(a[3])));
+			break;
+		case "send":
+			// What an options slider or button sends to CharacterTouches.
+			if (Levels.characterTouches == null) Console.WriteLine("nothing to send it to: no CharacterTouches (start with `touches`)");
+			else
+			{
+				Levels.characterTouches.SendMessage(a[1], a.Length > 2 ? (object)float.Parse(a[2]) : null);
+				Application.RunFrame();
+			}
 			break;
 		case "wait":
 			Application.RunFor(float.Parse(a[1]));
