@@ -18,9 +18,10 @@ public class CharacterTouches : MonoBehaviour {
     public Vector2 RotateSpeed = Vector2.one * 20f;
     /// <summary>
     /// Touch zone in screen pixels, origin bottom-left: x from 25% to 100% of width, y from 0 to
-    /// 70% of height. On 1920x1080 that is x 480..1920, y 0..756.
+    /// 70% of height. On 1920x1080 that is x 480..1920, y 0..756. Set in Start, once the screen
+    /// has its size.
     /// </summary>
-    Rect _MoveJoyZone = new Rect(Screen.width * 0.25f, 0f, Screen.width * 0.75f, Screen.height * 0.7f);
+    Rect _MoveJoyZone;
 
     public bool CanMove = true;
 
@@ -42,6 +43,7 @@ public class CharacterTouches : MonoBehaviour {
 
     void Start() {
         motor = GetComponent<CharacterMotor>();
+        _MoveJoyZone = new Rect(Screen.width * 0.25f, 0f, Screen.width * 0.75f, Screen.height * 0.7f);
 
         if (Head == null) {
             Debug.LogError("HEAD not initialized");

@@ -12,7 +12,7 @@ public class Impostor : MonoBehaviour {
 	int shownFrame = -1;
 	
 	void Update () {
-		// An angle of 360 gives frame 8 of 8, which is view 0.
+		// A frame past the last wraps round to view 0.
 		int view = frame % billboards_count;
 		if (view == shownFrame)
 			return;

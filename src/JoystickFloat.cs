@@ -47,11 +47,12 @@ public class JoystickFloat : MonoBehaviour {
             joystick = transform.FindChild("Joystick");
             if (joystick == null) {
                 Debug.LogWarning("Child object Joystick is not found.");
-            } else if (center == null) {
-                center = joystick.FindChild("Center");
-                if (center == null) {
-                    Debug.LogWarning("Child object Center is not found.");
-                }
+            }
+        }
+        if (joystick != null && center == null) {
+            center = joystick.FindChild("Center");
+            if (center == null) {
+                Debug.LogWarning("Child object Center is not found.");
             }
         }
 

@@ -74,15 +74,14 @@ public class LodObject : MonoBehaviour
 				dir.Normalize();
 
 				// вычисляем угол до объекта относительно "лицевой" зоны билборда
-				float angle = 180 - 180 * Vector3.Dot(dir, new Vector3(0, 0, 1));
+				float angle = Mathf.Atan2(dir.x, dir.z) * Mathf.Rad2Deg;
 				if (angle < 0)
 				{
-					angle = 360 - angle;
+					angle = 360 + angle;
 				}
 
-				// The angle runs from 0 to 360 as dir turns from +Z to -Z. For example, a sideways
-				// dir gives a dot of 0 and an angle of 180, which with 8 billboards_count is frame
-				// 4.
+				// The angle runs from 0 up to 360 as dir turns from +Z through +X, -Z and -X. For
+				// example, dir -X gives 270, which with 8 billboards_count is frame 6.
 				impostor.frame = Mathf.FloorToInt(angle * impostor.billboards_count / 360f);
 			}
 

@@ -231,16 +231,18 @@ public class MobAnimator : UnitySingleton < MobAnimator > {
 		camPos = camera.position;
 		playerPosition = PlayerManager.Instance . CachedTransform.position;
 		if ( updateAgentsMesh ) {
+			// Flags are cleared before the upload, so a change the worker makes meanwhile is
+			// uploaded next frame.
+			updateAgentsMesh = false;
 			mobsMesh.vertices = vertices;
 			// Vertices are uploaded whenever they change, but uvs and colours only when some
 			// quad's animation changed.
 			if ( needUpdateUv ) {
+				needUpdateUv = false;
 				mobsMesh.uv = uvs;
 				mobsMesh.colors = colors;
-				needUpdateUv = false;
 			}
 			filter.sharedMesh = mobsMesh;
-			updateAgentsMesh = false;
 		}
 		while ( needToDelete.Count != 0 )
 			Destroy(needToDelete.Dequeue());

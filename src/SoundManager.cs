@@ -152,6 +152,11 @@ public class SoundManager : UnitySingleton < SoundManager >{
 	AudioSource source;
 	
 	protected override void OnDestroy() {
+		// A duplicate that returned early in Awake holds no orders and leaves the shared pool alone.
+		if (soundsOrders == null) {
+			base.OnDestroy();
+			return;
+		}
 		StopAllCoroutines();
 		soundsOrders.Clear();
 		soundsOrders = null;
@@ -225,13 +230,14 @@ public class SoundManager : UnitySingleton < SoundManager >{
 	}
 	
 	public void UpdateSoundList () {
-		// Uses <=, so the pool holds maxSourcesNum + 1 sources, which is 21 by default.
+		// Uses <=, so the pool grows to maxSourcesNum + 1 sources and the last one is destroyed
+		// with its object, leaving 20 by default.
 		while ( sounds.Count <= maxSourcesNum ) {
 			GameObject go = new GameObject ("Sound_" + sounds.Count);
 			sounds.Add( go.AddComponent<AudioSource>() );
 		}
 		while ( sounds.Count > maxSourcesNum ) {
-			Destroy( sounds[sounds.Count-1] );
+			Destroy( sounds[sounds.Count-1].gameObject );
 			sounds.RemoveAt(sounds.Count-1);
 		}
 	}

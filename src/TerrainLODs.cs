@@ -133,7 +133,12 @@ public class TerrainLODs : MonoBehaviour {
 				if (originalTerrain != null && simplifiedTerrain != null) {
 					_originalPatches[i - 1, j - 1] = originalTerrain.gameObject;
 					_lodPatches[i - 1, j - 1] = simplifiedTerrain.gameObject;
-					_area.Encapsulate (originalTerrain.GetComponent<MeshRenderer> ().bounds);
+					// The first patch starts the area, so it need not hold the world origin.
+					if (_area.size == Vector3.zero) {
+						_area = originalTerrain.GetComponent<MeshRenderer> ().bounds;
+					} else {
+						_area.Encapsulate (originalTerrain.GetComponent<MeshRenderer> ().bounds);
+					}
 					SetGOActiveWithChilds (originalTerrain.gameObject, false);
 					SetGOActiveWithChilds (simplifiedTerrain.gameObject, true);
 					SetGOLayerChilds (originalTerrain.gameObject, 0, true);
@@ -176,8 +181,8 @@ public class TerrainLODs : MonoBehaviour {
 
 	void SwitchPatch (int x, int y, bool enable) {
 		// Coordinates are 1-based; cells off the grid, including the -9999 start cell's
-		// neighbours, are ignored.
-		if (x < 1 || x > WidthInPatches || y < 1 || y > HeightInPatches) {
+		// neighbours, and cells missing a patch are ignored.
+		if (x < 1 || x > WidthInPatches || y < 1 || y > HeightInPatches || _originalPatches[x - 1, y - 1] == null) {
 			return;
 		}
 		SetGOActiveWithChilds (_originalPatches[x - 1, y - 1], enable);
@@ -297,8 +302,12 @@ public class TerrainLODs : MonoBehaviour {
 					_savedPosition = new Vector3 (playerPos.x, _area.max.y, playerPos.z);
 				}
 			}
-		} else {
-			// Hidden grass or no mask resets the layout so it is rebuilt when shown again.
+		} else if (_savedPosition != Vector3.zero) {
+			// Hidden grass or no mask resets the layout so it is rebuilt round the player when
+			// shown again; the blades, laid out in world coordinates, go back to offsets from it.
+			foreach (Transform child in _grassesGO.transform) {
+				child.localPosition = new Vector3(child.localPosition.x - _savedPosition.x, 0, child.localPosition.z - _savedPosition.z);
+			}
 			_savedPosition = Vector3.zero;
 		}
 	}

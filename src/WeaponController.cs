@@ -21,10 +21,10 @@ public class WeaponController : MonoBehaviour {
 	private Vector3 newRotDown;
 
 	public void Start(){
-		// localRotation is a quaternion, so these are its x/y/z parts, not Euler angles, offset by
-		// jumpAngle.
-		newRotUp = new Vector3(weaponBox.localRotation.x - jumpAngle, weaponBox.localRotation.y, weaponBox.localRotation.z);
-		newRotDown = new Vector3(weaponBox.localRotation.x + jumpAngle, weaponBox.localRotation.y, weaponBox.localRotation.z);
+		// The box's own Euler angles, pitched by jumpAngle up and down.
+		Vector3 rot = weaponBox.localRotation.eulerAngles;
+		newRotUp = new Vector3(rot.x - jumpAngle, rot.y, rot.z);
+		newRotDown = new Vector3(rot.x + jumpAngle, rot.y, rot.z);
 		if(setOnStart)
 			SelectWeapon(startWeapon);
 	}

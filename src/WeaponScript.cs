@@ -227,9 +227,8 @@ public class WeaponScript : MonoBehaviour
 
             RaycastHit hit;  
 
-            // The ray starts from the screen centre offset by fireRate pixels on both axes, so
-            // spread runs along a diagonal.
-            Ray ray = UnityEngine.Camera.main.ScreenPointToRay(new Vector2(Screen.width / 2 + fireRate, Screen.height / 2 + fireRate));
+            // The ray starts from the screen centre offset by up to fireRate pixels on each axis.
+            Ray ray = UnityEngine.Camera.main.ScreenPointToRay(new Vector2(Screen.width / 2 + Random.Range(-fireRate, fireRate), Screen.height / 2 + Random.Range(-fireRate, fireRate)));
 
             if (Physics.Raycast(ray, out hit, shootRange, shotMask))
             {   

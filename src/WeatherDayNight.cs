@@ -25,7 +25,7 @@ public class WeatherDayNight : MonoBehaviour {
 	
 	void FixedUpdate () {
 		currTime += Time.deltaTime;
-		if(currTime > time_day_night)
+		if(currTime >= time_day_night)
 			currTime = 0;
 		// For example, currTime 37.5 in a 60 s cycle gives tmp 15.0, so the colour for hour 15.
 		float tmp = currTime * 24 / time_day_night;

@@ -206,6 +206,19 @@ public class AgentTests : DogTest
 		Near(MobAnimator.playerPosition, d.targetPoint);
 		Assert.Equal(1, orders.Count);
 		Assert.Equal(1, orders[0].type);
+		// Orders expire maxTimeFromOrder (2 s) after their orderTime, the tick's time.
+		Assert.Equal(4f, orders[0].orderTime);
+		Assert.Equal(2f, orders[0].maxTimeFromOrder);
+		Data.time = 5f;
+		d.lod = 3;
+		d.Update();
+		Data.time = 6f;
+		d.lod = 4;
+		d.Update();
+		Assert.Equal(2, orders.Count);
+		Assert.Equal(0.15f, orders[1].volume);
+		Assert.Equal(6f, orders[1].orderTime);
+		Assert.Equal(2f, orders[1].maxTimeFromOrder);
 	}
 
 	[Fact]

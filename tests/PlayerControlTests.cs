@@ -124,6 +124,8 @@ public class PlayerControlTests : RigTest
 	{
 		JoystickFloat joy;
 		CharacterTouches ct = Walker(out joy);
+		// The screen takes its size after the scene is built; the touch zone follows it.
+		Screen.SetResolution(1920, 1080, true);
 		Input.SetAcceleration(new Vector3(0.5f, 0.3f, -0.8f));
 		Application.RunFor(1f);
 		Near(20f, Yaw(), 0.2f);
@@ -137,7 +139,7 @@ public class PlayerControlTests : RigTest
 		ct.SendMessage("TiltCalibrate");
 		ct.SendMessage("RotateSpeed_X", 0.25f);
 		ct.SendMessage("RotateSpeed_Y", 0.125f);
-		Touch(new Vector2(800, 300), TouchPhase.Moved, new Vector2(10, -10));
+		Touch(new Vector2(1900, 300), TouchPhase.Moved, new Vector2(10, -10));
 		Near(40f, Yaw(), 0.3f);
 		Near(1f, ct.Head.localRotation.eulerAngles.x);
 	}

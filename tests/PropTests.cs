@@ -66,12 +66,15 @@ public class PropTests : FxScene
 		p.transform.position = new Vector3(50, 0, 0);
 		Application.RunFor(1.1f);
 		Shown(b.gameObject, o, l);
-		Assert.Equal(4, b.frame);
-		Assert.Equal(0.5f, b.renderer.material.mainTextureOffset.x);
+		Assert.Equal(6, b.frame);
+		Assert.Equal(0.75f, b.renderer.material.mainTextureOffset.x);
+		p.transform.position = new Vector3(-50, 0, 0);
+		Application.RunFor(1.1f);
+		Assert.Equal(2, b.frame);
 		p.transform.position = new Vector3(0, 0, 50);
 		Application.RunFor(1.1f);
-		Assert.Equal(8, b.frame);
-		Assert.Equal(0f, b.renderer.material.mainTextureOffset.x);
+		Assert.Equal(4, b.frame);
+		Assert.Equal(0.5f, b.renderer.material.mainTextureOffset.x);
 	}
 
 	[Fact]

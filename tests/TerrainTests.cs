@@ -39,9 +39,11 @@ public class TerrainTests : FxScene
 		for (int i = 1; i <= 8; i++)
 			for (int j = 1; j <= 16; j++)
 			{
+				Transform o = t.terrain_original.transform.FindChild(j + "-" + i), l = t.terrain_LOD.transform.FindChild(j + "-" + i);
+				if (l == null) continue;
 				bool near = System.Math.Abs(i - x) <= 1 && System.Math.Abs(j - y) <= 1;
-				Assert.Equal(near, t.terrain_original.transform.FindChild(j + "-" + i).gameObject.activeSelf);
-				Assert.Equal(!near, t.terrain_LOD.transform.FindChild(j + "-" + i).gameObject.activeSelf);
+				Assert.Equal(near, o.gameObject.activeSelf);
+				Assert.Equal(!near, l.gameObject.activeSelf);
 			}
 	}
 
@@ -78,6 +80,8 @@ public class TerrainTests : FxScene
 		h.Clear();
 		PlayerManager p = Player(new Vector3(360, 0, 720));
 		TerrainLODs t = Terrain();
+		// Cell 15-1 has no LOD patch, so it is skipped.
+		t.terrain_LOD.transform.FindChild("15-1").name = "none";
 		Application.RunFrame();
 		Assert.True(h.IsLoaded);
 		Assert.Equal(0f, h.GetHeight(new Vector3(350, 0, 700)));
@@ -103,6 +107,12 @@ public class TerrainTests : FxScene
 		p.transform.position = new Vector3(385, 0, 720);
 		Application.RunFor(0.1f);
 		Assert.Equal(0, Blades(pool, 385));
+		t.IsGrassVisible = false;
+		Application.RunFor(0.1f);
+		p.transform.position = new Vector3(340, 0, 720);
+		t.IsGrassVisible = true;
+		Application.RunFor(0.1f);
+		Assert.InRange(Blades(pool, 340), 10, 90);
 	}
 
 	[Fact]

@@ -132,8 +132,8 @@ namespace GalnoLor
 								{
 									SoundManager.Instance.soundsOrders.Add(
 									new AudioOrder(parameters.soundAggressive,
-										2.0f,
 										Data.time,
+										2.0f,
 										GetPosition())
 									);	
 								}
@@ -149,8 +149,8 @@ namespace GalnoLor
 									SoundManager.Instance.soundsOrders.Add(
 									new AudioOrder(parameters.soundDistantIdle, 
 										0.15f,
-										2.0f,
 										Data.time,
+										2.0f,
 										GetPosition())
 									);
 								}

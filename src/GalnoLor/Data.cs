@@ -72,7 +72,7 @@ namespace GalnoLor
 			// greater than numLocations.
 			while (templist.Count < maxDogLocations)
 			{
-				uint randomnum = (uint)UnityEngine.Random.Range(0, numLocations);
+				uint randomnum = (uint)UnityEngine.Random.Range(0, (int)numLocations);
 				if (!templist.Contains(randomnum))
 				{
 					templist.Add(randomnum);

@@ -50,7 +50,8 @@ namespace GalnoLor.QuestsLogic {
 							SoundManager.Instance.soundsOrders.Add(new AudioOrder("PDA_objective", Time.realtimeSinceStartup, 2, Camera.main.transform.position));
 						}
 					} else if (curQuest.state == QuestState.Done || curQuest.state == QuestState.Fail) {
-						quests.RemoveAt(i);
+						// The quest that moves into slot i is stepped in this same pass.
+						quests.RemoveAt(i--);
 					} else {
 						// Failure is checked before done, so a quest meeting both in one pass ends
 						// failed.
