@@ -17,10 +17,10 @@ public class Lod : MonoBehaviour
 		{
 			this.player = GameObject.FindGameObjectWithTag("Player").GetComponent<Transform>();
 		}
-		StartCoroutine(Qwerty());
+		StartCoroutine(CheckDistance());
 	}
 
-	IEnumerator Qwerty()
+	IEnumerator CheckDistance()
 	{
 		while(true)
 		{
