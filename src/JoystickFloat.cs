@@ -19,7 +19,7 @@ public class JoystickFloat : MonoBehaviour {
     /*Frame count when center of joystick be dragging*/
     private int cntFramePressed;
 
-    /*Just flag to check drugging or not */
+    /*Just flag to check dragging or not */
     private bool isPressed;
 
     /*Just a cached variable, to keep it be in the scene*/

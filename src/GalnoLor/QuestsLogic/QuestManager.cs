@@ -76,4 +76,4 @@ namespace GalnoLor.QuestsLogic {
 			time = Time.realtimeSinceStartup;
 		}
 	}
-} // namesace GalnoLor.QuestsLogic
+} // namespace GalnoLor.QuestsLogic
