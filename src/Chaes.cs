@@ -17,9 +17,9 @@ public class Chaes : MonoBehaviour
 		// the flicker.
 		if(count == 15) 
 		{
-			float flas = (Random.Range(0f, 2f)+ old)*0.5f;
-			renderer.material.SetFloat("_LerpCoeff", flas);
-			old = flas; 
+			float coeff = (Random.Range(0f, 2f)+ old)*0.5f;
+			renderer.material.SetFloat("_LerpCoeff", coeff);
+			old = coeff; 
 			count = 0; 
 		}
 		

@@ -80,17 +80,17 @@ public class CharacterTouches : MonoBehaviour {
                     Head.Rotate(Vector3.right, -touch.deltaPosition.y * RotateSpeed.y * Time.deltaTime, Space.Self);
                     Plechi.Rotate(Vector3.right, -touch.deltaPosition.y * RotateSpeed.y * Time.deltaTime, Space.Self);
 
-                    Vector3 angle2 = Head.transform.localRotation.eulerAngles;
+                    Vector3 angles = Head.transform.localRotation.eulerAngles;
                     // eulerAngles gives 0..360, so 350 becomes -10 before the clamp; otherwise a
                     // slight upward look would snap to MaxAngleX.
-                    if (angle2.x > 180) {
-                        angle2.x = angle2.x - 360;
+                    if (angles.x > 180) {
+                        angles.x = angles.x - 360;
                     }
-                    angle2.x = Mathf.Clamp(angle2.x, MinAngleX, MaxAngleX);
-                    Head.transform.localRotation = Quaternion.Euler(angle2);
+                    angles.x = Mathf.Clamp(angles.x, MinAngleX, MaxAngleX);
+                    Head.transform.localRotation = Quaternion.Euler(angles);
                     // Shoulders take the head's clamped angle so both stay in step within the
                     // limits.
-                    Plechi.transform.localRotation = Quaternion.Euler(angle2);
+                    Plechi.transform.localRotation = Quaternion.Euler(angles);
                 }
             }
 

@@ -58,18 +58,18 @@ public sealed class HeightMapManager {
 			return -1.0f;
 
 		// The fraction within the cell: x 25 with scale 10 gives cell 2 at 0.5.
-		float y1 = pos.x%_scale/_scale;
-		float y2 = pos.z%_scale/_scale;
+		float fx = pos.x%_scale/_scale;
+		float fz = pos.z%_scale/_scale;
 		
 		long v = (long)_width*j + i;
 		
-		float a1 = Mathf.Lerp(GetData(v), GetData(v+1), y1);
+		float a1 = Mathf.Lerp(GetData(v), GetData(v+1), fx);
 		v += _width;
-		float a2 = Mathf.Lerp(GetData(v), GetData(v+1), y1);
+		float a2 = Mathf.Lerp(GetData(v), GetData(v+1), fx);
 		
-		float normilizedHeight = Mathf.Lerp(a1, a2, y2); 
+		float normalizedHeight = Mathf.Lerp(a1, a2, fz); 
 
-		return normilizedHeight*InvNormalizer*_elevation;
+		return normalizedHeight*InvNormalizer*_elevation;
 	}
 
 	ushort GetData(long offset) {

@@ -312,9 +312,9 @@ public class MobAnimator : UnitySingleton < MobAnimator > {
 	Vector3 tempPos;
 	Vector3 temp;
 	Vector3 no;
-	Color te;
+	Color animColor;
 	Animations.Frame frame;
-	Animations.AgentAnimation animat;
+	Animations.AgentAnimation agentAnimation;
 	/// <summary>
 	/// With anim true, a must be non-null. Agents that are dead and not dying are left untouched.
 	/// </summary>
@@ -323,9 +323,9 @@ public class MobAnimator : UnitySingleton < MobAnimator > {
 			return;
 		quadNumNew = quadNum * 4;
 		if ( anim ) {
-			animat = animator.animations[a.animationInt];
-			float szx = animat.sizeX;
-			float szy = animat.sizeY;
+			agentAnimation = animator.animations[a.animationInt];
+			float szx = agentAnimation.sizeX;
+			float szy = agentAnimation.sizeY;
 			// Vertex order is bottom and top at vert1, then top and bottom at vert2, matching the
 			// winding set in GenerateNewMesh. The height is size.y * sizeY.
 			vertices[quadNumNew] = new Vector3(a.vert1.x * szx, 0f, a.vert1.z * szx) + pos;
@@ -335,16 +335,16 @@ public class MobAnimator : UnitySingleton < MobAnimator > {
 			if ( a.updateAnim ) {
 				// Packs the animation parameters into the vertex colour, scaled down: for example,
 				// fps 12 is stored as 1.2 and wid 256 as 0.256.
-				te = new Color(a.animRand * 0.001f, animat.fps * 0.1f, animat.wid * 0.001f, a.curFrame * 0.1f);
-				colors[quadNumNew] = te;
-				colors[quadNumNew + 1] = te;
-				colors[quadNumNew + 2] = te;
-				colors[quadNumNew + 3] = te;
+				animColor = new Color(a.animRand * 0.001f, agentAnimation.fps * 0.1f, agentAnimation.wid * 0.001f, a.curFrame * 0.1f);
+				colors[quadNumNew] = animColor;
+				colors[quadNumNew + 1] = animColor;
+				colors[quadNumNew + 2] = animColor;
+				colors[quadNumNew + 3] = animColor;
 				a.updateAnim = false;
 				// The uvs always take the first frame's rect. V is flipped as 1 - y, and
 				// invertFramesRect swaps the x edges to mirror the image.
-				frame = animat.frames[0];
-				if ( animat.invertFramesRect ) {
+				frame = agentAnimation.frames[0];
+				if ( agentAnimation.invertFramesRect ) {
 					uvs[quadNumNew] = new Vector2(frame.xMax, 1f - frame.yMax);
 					uvs[quadNumNew + 1] = new Vector2(frame.xMax, 1f - frame.yMin);
 					uvs[quadNumNew + 2] = new Vector2(frame.xMin, 1f - frame.yMin);

@@ -87,12 +87,12 @@ public class PlayerControl : MonoBehaviour {
 			player.Rotate(Vector3.up, delta.x * TurnspeedY * Time.deltaTime);
 			
 			head.Rotate(Vector3.right, -delta.y * TurnspeedY * Time.deltaTime);
-			Vector3 anger = head.localRotation.eulerAngles;
+			Vector3 angles = head.localRotation.eulerAngles;
 			// Euler angles come back in 0..360, so 350 becomes -10 before clamping. Without this,
 			// looking down past 0 would snap to MaxAngleX.
-			if (anger.x > 180) anger.x -= 360;
-			anger.x = Mathf.Clamp(anger.x, MinAngleX, MaxAngleX);
-			head.localRotation = Quaternion.Euler(anger);
+			if (angles.x > 180) angles.x -= 360;
+			angles.x = Mathf.Clamp(angles.x, MinAngleX, MaxAngleX);
+			head.localRotation = Quaternion.Euler(angles);
 			return;
 		}
 		

@@ -66,9 +66,9 @@ public class QP_NumAgentsDead : QuestPredicate {
 		base.Dispose();
 	}
 	
-	public void AgentKilledByAgent(Agent victim, uint agent) {
+	public void AgentKilledByAgent(Agent victim, uint killer) {
 		// Only kills credited to uint.MaxValue count, the same id the quests use for money.
-		if (agent == uint.MaxValue && victim != null && types.Contains((ushort)victim.type))
+		if (killer == uint.MaxValue && victim != null && types.Contains((ushort)victim.type))
 			++curDead;
 	}
 }

@@ -3,20 +3,20 @@ using GalnoLor;
 using LeopotamGroup.Common;
 
 /// <summary>
-/// Starts only after the given quest is done, spawns numD agents across the map and finishes after
-/// num kills of types 2 to 4.
+/// Starts only after the given quest is done, spawns numDogs agents across the map and finishes
+/// after num kills of types 2 to 4.
 /// </summary>
 public sealed class Q_KillMoreDogsLol : GalnoLor.QuestsLogic.Quest {
-	int numD;
+	int numDogs;
 	float spawnSpeed = 0.2f;
 	int numSpawned;
 	float lastSpawnTime;
-	float sTime;
-	bool print = true;
+	float startTime;
+	bool announcePending = true;
 	public Q_KillMoreDogsLol(int num, GalnoLor.QuestsLogic.Quest doneQuest)
 		: base("Now, kill " + num + " dogs!")
 	{
-		numD = num;
+		numDogs = num;
 		startConditions = new GalnoLor.QuestsLogic.QuestPredicate[] {
 		new QP_PlayerAlive(),
 		new QP_QuestDone(doneQuest)
@@ -49,19 +49,19 @@ public sealed class Q_KillMoreDogsLol : GalnoLor.QuestsLogic.Quest {
 		SoundManager.Instance.soundsOrders.Add(new AudioOrder(13, soundStartTime, 2, playerPos+new Vector3(Random.Range(-10f,10f), 0, Random.Range(-10f,10f))));
 		SoundManager.Instance.soundsOrders.Add(new AudioOrder(13, soundStartTime, 2, playerPos+new Vector3(Random.Range(-10f,10f), 0, Random.Range(-10f,10f))));
 		// Marks when the delayed objective sound in Update becomes due, 2 s later.
-		sTime = Time.realtimeSinceStartup;
+		startTime = Time.realtimeSinceStartup;
 		base.Started();
 	}
 
 	public override void Update() {
-		if (print && Time.realtimeSinceStartup - sTime >= 2) {
+		if (announcePending && Time.realtimeSinceStartup - startTime >= 2) {
 			SoundManager.Instance.soundsOrders.Add(new AudioOrder("PDA_objective", Time.realtimeSinceStartup, 2, Camera.main.transform.position));
 			Debug.Log("=)");
-			print = false;
+			announcePending = false;
 		}
 		// At most one spawn per 0.2 s, and only as often as Update is called, so 2014 agents take
 		// at least 402.8 s.
-		if (numSpawned < numD && Time.realtimeSinceStartup - lastSpawnTime >= spawnSpeed) {
+		if (numSpawned < numDogs && Time.realtimeSinceStartup - lastSpawnTime >= spawnSpeed) {
 			// Integer Random.Range excludes the upper bound, giving type 2, 3 or 4 at a random x
 			// in 0..690 and z in 0..1400.
 			Data.Instance.CreateNewAgent((GalnoLor.AgentTypes) (ushort) Random.Range(2, 5),

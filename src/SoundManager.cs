@@ -185,7 +185,7 @@ public class SoundManager : UnitySingleton < SoundManager >{
 	}
 	
 	public float min_time = 1.0f, max_time = 2.0f;
-	float next_play = 0f, _time = 0f;
+	float next_play = 0f, lastAmbientTime = 0f;
 	AudioOrder curOrder = new AudioOrder ();
 	
 	public System.Collections.IEnumerator SoundManagerUpdater () {
@@ -193,12 +193,12 @@ public class SoundManager : UnitySingleton < SoundManager >{
 		if ( SoundManager.Instance.soundClips == null || SoundManager.Instance.soundClips.Length == 0)
 			yield break;
 		while ( true ) {
-			if (Time.realtimeSinceStartup - _time >= next_play) {
+			if (Time.realtimeSinceStartup - lastAmbientTime >= next_play) {
 				// Ambient sound every min_time to max_time seconds, using type 3 (so soundClips
 				// needs at least four entries) at volume 0.3 with a 5 s expiry. It is placed 10
 				// units above the player, offset by -10 to 9 units on x and z.
 				soundsOrders.Add(new AudioOrder( 3, 0.3f, Time.realtimeSinceStartup, 5f, PlayerManager.Instance . CachedTransform.position + new Vector3(Random.Range(-10, 10), 10f, Random.Range(-10, 10))));
-				_time = Time.realtimeSinceStartup;
+				lastAmbientTime = Time.realtimeSinceStartup;
 				next_play = Random.Range(min_time, max_time);
 			}
 			// Orders are served oldest first. If no source is free, the head order waits a frame

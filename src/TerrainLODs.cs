@@ -261,7 +261,7 @@ public class TerrainLODs : MonoBehaviour {
 					var currentPos = playerPos;
 					Vector2 vPos = new Vector3 (0, 0);
 					Vector3 vLPos = new Vector3 (0, 0, 0);
-					var grassRadius = GrassRadius * 2;
+					var wrapDistance = GrassRadius * 2;
 					foreach (Transform child in _grassesGO.transform) {
 						vPos.Set (Mathf.Abs (currentPos.x - child.position.x),
 						          Mathf.Abs (currentPos.z - child.position.z));
@@ -273,15 +273,15 @@ public class TerrainLODs : MonoBehaviour {
 							if (Mathf.Abs (vPos.x) < GrassRadius) {
 								vLPos.Set (child.localPosition.x,
 								           _area.max.y,
-								           child.localPosition.z + grassRadius * Mathf.Sign (diff.z));
+								           child.localPosition.z + wrapDistance * Mathf.Sign (diff.z));
 							} else if (Mathf.Abs (vPos.y) < GrassRadius) {
-								vLPos.Set (child.localPosition.x + grassRadius * Mathf.Sign (diff.x),
+								vLPos.Set (child.localPosition.x + wrapDistance * Mathf.Sign (diff.x),
 								           _area.max.y,
 								           child.localPosition.z);
 							} else {
-								vLPos.Set (child.localPosition.x + grassRadius * Mathf.Sign (diff.x),
+								vLPos.Set (child.localPosition.x + wrapDistance * Mathf.Sign (diff.x),
 								           _area.max.y,
-								           child.localPosition.z + grassRadius * Mathf.Sign (diff.z));
+								           child.localPosition.z + wrapDistance * Mathf.Sign (diff.z));
 							}
 							if (Physics.Raycast(vLPos, -Vector3.up, out hit, 1000, collisionMask)) {
 								var imgX = Mathf.Clamp ((int)(1023f * (vLPos.x - _area.min.x) / _area.size.x),

@@ -83,7 +83,7 @@ public class WeaponScript : MonoBehaviour
 
     public GameObject woodImpact;
 
-    private bool activ, isReloading;
+    private bool isActive, isReloading;
 
     private float startFOVMain, startFOVWeapon;
 
@@ -94,7 +94,7 @@ public class WeaponScript : MonoBehaviour
     public float baseHitPower = 20;
     public HitType hitType;
     // for normal reload : is doesn`t take all clips to fire
-    private int ost;
+    private int lastClipBullets;
 
     // awake and fix
 
@@ -140,7 +140,7 @@ public class WeaponScript : MonoBehaviour
 
     public void SwitchStatus(bool activated)
     {
-        activ = activated;
+        isActive = activated;
         Renderer[] rends = gameObject.GetComponentsInChildren<Renderer>();
         drawSound.Play();
         if (activated)
@@ -181,7 +181,7 @@ public class WeaponScript : MonoBehaviour
 		} else {
 			// This simplifies to the remaining clips, e.g. clips 5, bulletInClip 12 gives 12 - 7 =
 			// 5.
-			ost = bulletInClip - (clips - bulletInClip) * -1;
+			lastClipBullets = bulletInClip - (clips - bulletInClip) * -1;
 			clips = 0;
 		}
 
@@ -190,9 +190,9 @@ public class WeaponScript : MonoBehaviour
         isReloading = false;
         useAiming = true;
         
-        // ost is never reset, so once set it is used for every later reload.
-        if(ost != 0){
-        	bullets = ost;
+        // lastClipBullets is never reset, so once set it is used for every later reload.
+        if(lastClipBullets != 0){
+        	bullets = lastClipBullets;
         }else{
         	bullets = bulletInClip;
         }
@@ -208,27 +208,27 @@ public class WeaponScript : MonoBehaviour
         if (Time.time > timer && bullets > 0 && !isReloading && !PlayerManager.Instance.IsJumping() && (curSpeed < 0.1f) )
         {
             // standard and aimed shoots
-            float fireRate;
+            float spread;
             if (aimed)
             {
             	// Aiming shrinks the base spread tenfold, e.g. accuracy 10 gives -1..1 instead of
             	// -10..10.
-            	fireRate = Random.Range(-accuracy / 10, accuracy / 10) + Random.Range(-accuracy, accuracy) * curSpeed;
+            	spread = Random.Range(-accuracy / 10, accuracy / 10) + Random.Range(-accuracy, accuracy) * curSpeed;
             }
             else
             {
-                fireRate = Random.Range(-accuracy, accuracy) + Random.Range(-accuracy, accuracy) * curSpeed;
+                spread = Random.Range(-accuracy, accuracy) + Random.Range(-accuracy, accuracy) * curSpeed;
             }
             // direction only sets the push on a hit rigidbody; the ray below decides what is hit.
-            Vector3 direction = transform.TransformDirection(Random.Range(-fireRate, fireRate), Random.Range(-fireRate, fireRate), 1); 
+            Vector3 direction = transform.TransformDirection(Random.Range(-spread, spread), Random.Range(-spread, spread), 1); 
             var playerPos = transform.parent.position;  
 
             // raycast for shooting
 
             RaycastHit hit;  
 
-            // The ray starts from the screen centre offset by up to fireRate pixels on each axis.
-            Ray ray = UnityEngine.Camera.main.ScreenPointToRay(new Vector2(Screen.width / 2 + Random.Range(-fireRate, fireRate), Screen.height / 2 + Random.Range(-fireRate, fireRate)));
+            // The ray starts from the screen centre offset by up to spread pixels on each axis.
+            Ray ray = UnityEngine.Camera.main.ScreenPointToRay(new Vector2(Screen.width / 2 + Random.Range(-spread, spread), Screen.height / 2 + Random.Range(-spread, spread)));
 
             if (Physics.Raycast(ray, out hit, shootRange, shotMask))
             {   

@@ -55,8 +55,8 @@ namespace GalnoLor
 		public Vector3 forward;
 		public Vector3 tempCamVec;
 		float dirT;
-		float angle2;
-		float lstLodCheckTime;
+		float side;
+		float lastLodCheckTime;
 		
 		public static int lod4Dist = 80000;
 		public static int lod3Dist = 500;
@@ -355,7 +355,7 @@ namespace GalnoLor
 		/// </summary>
 		public bool CheckLod()
 		{
-			if (Data.time - lstLodCheckTime >= lodUpdateTimes[lod])
+			if (Data.time - lastLodCheckTime >= lodUpdateTimes[lod])
 			{
 				tempCamVec = (MobAnimator.playerPosition - GetPosition()).normalized;
 				tempCamVec.y = 0;
@@ -376,7 +376,7 @@ namespace GalnoLor
 				// opposite. The thresholds 0.5/1.41/1.7/1.92 cut it into 8 view sectors per anim
 				// (anim*8+0..7), with the cross-product sign choosing the mirrored side.
 				dirT = (forward - moveDir).magnitude;
-				angle2 = Mathf.Sign(Vector3.Cross(forward, -moveDir).y);
+				side = Mathf.Sign(Vector3.Cross(forward, -moveDir).y);
 				if (dirT < 0.5f)
 				{
 					if (animationInt != anim * 8)
@@ -389,7 +389,7 @@ namespace GalnoLor
 				{	
 					if (dirT < 1.41f)
 					{
-						if (angle2 < 0f)
+						if (side < 0f)
 						{
 							if (animationInt != anim * 8 + 1)
 							{
@@ -410,7 +410,7 @@ namespace GalnoLor
 					{	
 						if (dirT < 1.7f)
 						{
-							if (angle2 < 0f)
+							if (side < 0f)
 							{
 								if (animationInt != anim * 8 + 2)
 								{
@@ -431,7 +431,7 @@ namespace GalnoLor
 						{	
 							if (dirT < 1.92f)
 							{
-								if (angle2 < 0f)
+								if (side < 0f)
 								{
 									if (animationInt != anim * 8 + 3)
 									{
@@ -522,7 +522,7 @@ namespace GalnoLor
 					}
 				}
 
-				lstLodCheckTime = Data.time;
+				lastLodCheckTime = Data.time;
 				return true;
 			}
 			else
