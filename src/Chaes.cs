@@ -2,7 +2,6 @@ using UnityEngine;
 
 public class Chaes : MonoBehaviour 
 {
-	private Material mat;
 	private float old; 
 	private int count;
 	

@@ -60,7 +60,7 @@ public class MobAnimator : UnitySingleton < MobAnimator > {
 	public static ThreadSafeQueue < Agent > needToInstant = new ThreadSafeQueue < Agent >();
 	public static ThreadSafeQueue < Agent > animate = new ThreadSafeQueue < Agent >();
 	public static Vector3 camPos;
-	readonly uint playerId = 0xFFFFFFFF;
+	readonly uint playerId = uint.MaxValue;
 	public string heightsFileName = "kordon";
 	public Vector2 size = new Vector2(1f, 2f);
 	public Vector2 zero = Vector2.one / 2f;
@@ -176,9 +176,7 @@ public class MobAnimator : UnitySingleton < MobAnimator > {
 		}
 	}
 
-	string str;
 	Agent tmpAgent;
-	GameObject tmpO;
 	float lastAnimTime = 0f;
 	Vector3 tmpPos;
 	/// <summary>
@@ -307,11 +305,7 @@ public class MobAnimator : UnitySingleton < MobAnimator > {
 	}
 
 	int quadCount;
-	Vector3 correction;
 	int quadNumNew;
-	Vector3 tempPos;
-	Vector3 temp;
-	Vector3 no;
 	Color animColor;
 	Animations.Frame frame;
 	Animations.AgentAnimation agentAnimation;

@@ -64,7 +64,7 @@ public sealed class Q_KillMoreDogsLol : GalnoLor.QuestsLogic.Quest {
 		if (numSpawned < numDogs && Time.realtimeSinceStartup - lastSpawnTime >= spawnSpeed) {
 			// Integer Random.Range excludes the upper bound, giving type 2, 3 or 4 at a random x
 			// in 0..690 and z in 0..1400.
-			Data.Instance.CreateNewAgent((GalnoLor.AgentTypes) (ushort) Random.Range(2, 5),
+			Data.Instance.CreateNewAgent((GalnoLor.AgentTypes) Random.Range(2, 5),
 				HeightMapManager.Instance.GetPoint(new Vector3(Random.Range (0f, 690f), 0, Random.Range (0f, 1400f))), null);
 			++numSpawned;
 			lastSpawnTime = Time.realtimeSinceStartup;

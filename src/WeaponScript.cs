@@ -221,7 +221,6 @@ public class WeaponScript : MonoBehaviour
             }
             // direction only sets the push on a hit rigidbody; the ray below decides what is hit.
             Vector3 direction = transform.TransformDirection(Random.Range(-spread, spread), Random.Range(-spread, spread), 1); 
-            var playerPos = transform.parent.position;  
 
             // raycast for shooting
 

@@ -28,7 +28,7 @@ namespace GalnoLor
 		
 		public AgentParameters GetParameters(ushort agentType)
 		{
-			return list[(ushort)agentType];
+			return list[agentType];
 		}
 		
 		public bool GotParameters(AgentTypes agentType)
